@@ -1,7 +1,4 @@
 using MMDeviceAPILib;
-using DAX.AudioEffectsManager;
-using DAX.AudioProcessing;
-using DAX.Util;
 using System;
 using System.Collections.Generic;
 using System.IO.Compression;
@@ -9,8 +6,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.InteropServices;
 using ValleRio;
-using static DAX.DebugTrace;
-using static DAX.Util.Utils;
 
 namespace DAX
 {
@@ -119,7 +114,7 @@ namespace DAX
             return false;
         }
 
-        private int[] GetPropertyStoreIntArray(ref PropertyKey key)
+        public int[] GetPropertyStoreIntArray(ref PropertyKey key)
         {
             if (_apo != null)
             {
@@ -350,16 +345,217 @@ namespace DAX
             return dst;
         }
 
+        /// <summary>
+        /// Reads a VT_BLOB value, hands it to parse and frees it. False when the store has no blob
+        /// under key or parse fails.
+        /// </summary>
+        private bool GetPropertyStoreBlob(ref PropertyKey key, Func<Blob, bool> parse)
+        {
+            PropVariant v;
+            bool ret = false;
+            if (_apo != null && _apo.GetValue(ref key, out v) == Constants.S_OK
+                && v.vt == VarEnum.VT_BLOB)
+            {
+                ret = parse(v.blob);
+                Marshal.FreeHGlobal(v.blob.pBlobData);
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Reads back, in the layouts UpdateLLCP writes, every value the store already holds. Only
+        /// when all of them are there does the result become the cache, so a store that lacks any
+        /// value still gets a full push on the next update.
+        /// </summary>
         private void QueryLLCP()
         {
+            var p = new DAPParameters();
+            bool ok = GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_SystemGain, ref p.SystemGain)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_CalibrationBoost, ref p.CalibrationBoost)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_VolmaxBoost, ref p.VolmaxBoost)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_Pregain, ref p.Pregain)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_Postgain, ref p.Postgain)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_VolumeModelerCalibration, ref p.VolumeModelerCalibration)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_VolumeLevelerOutTarget, ref p.VolumeLevelerOutTarget)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_VolumeLevelerInTarget, ref p.VolumeLevelerInTarget)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_VolumeModelerEnable, ref p.VolumeModelerEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_IeqEnable, ref p.IeqEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_VolumeLevelerEnable, ref p.VolumeLevelerEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_VolumeLevelerAmount, ref p.VolumeLevelerAmount)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_IeqAmount, ref p.IeqAmount)
+                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_IeqBands, blob =>
+                {
+                    int offset = 0;
+                    return ParseBlobUInt(blob, ref p.IeqBandsCount, ref offset)
+                        && ParseBlobUIntArray(blob, ref p.IeqBandsCenters, ref offset)
+                        && ParseBlobIntArray(blob, ref p.IeqBandsTargets, ref offset);
+                })
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_BassEnhancerEnable, ref p.BassEnhancerEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_BassEnhancerBoost, ref p.BassEnhancerBoost)
+                && GetPropertyStoreUInt(ref PropertyKeys.PKEY_FentetiaAPO_BassEnhancerCutoffFrequency, ref p.BassEnhancerCutoffFrequency)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_BassEnhancerWidth, ref p.BassEnhancerWidth)
+                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_AudioOptimizerBands_8ch, blob => ParseAudioOptimizerBands(blob, p))
+                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_AudioOptimizerBands_10ch, blob => ParseAudioOptimizerBands(blob, p))
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_AudioOptimizerEnable, ref p.AudioOptimizerEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_GraphicEqualizerEnable, ref p.GraphicEqualizerEnable)
+                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_GraphicEqualizerBands, blob =>
+                {
+                    int offset = 0;
+                    return ParseBlobUInt(blob, ref p.GraphicEqualizerBandsCount, ref offset)
+                        && ParseBlobUIntArray(blob, ref p.GraphicEqualizerBandsFreq, ref offset)
+                        && ParseBlobIntArray(blob, ref p.GraphicEqualizerBandsGains, ref offset);
+                })
+                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_RegulatorTuning, blob =>
+                {
+                    int offset = 0;
+                    return ParseBlobUInt(blob, ref p.RegulatorTuningBandsCount, ref offset)
+                        && ParseBlobUIntArray(blob, ref p.RegulatorTuningBandCenters, ref offset)
+                        && ParseBlobIntArray(blob, ref p.RegulatorTuningLowThresholds, ref offset)
+                        && ParseBlobIntArray(blob, ref p.RegulatorTuningHighThresholds, ref offset)
+                        && ParseBlobIntArray(blob, ref p.RegulatorTuningIsolatedBands, ref offset);
+                })
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_RegulatorEnable, ref p.RegulatorEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_RegulatorSpeakerDistortionEnable, ref p.RegulatorSpeakerDistortionEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_RegulatorRelaxationAmount, ref p.RegulatorRelaxationAmount)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_RegulatorTimbrePreservation, ref p.RegulatorTimbrePreservation)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_RegulatorOverdrive, ref p.RegulatorOverdrive)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_VirtualizerHeadphoneReverbGain, ref p.VirtualizerHeadphoneReverbGain)
+                && GetPropertyStoreUInt(ref PropertyKeys.PKEY_FentetiaAPO_VirtualizerSpeakerAngle, ref p.VirtualizerSpeakerAngle)
+                && GetPropertyStoreUInt(ref PropertyKeys.PKEY_FentetiaAPO_VirtualizerSpeakerStartFreq, ref p.VirtualizerSpeakerStartFreq)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_Mi2ieqSteeringEnable, ref p.Mi2ieqSteeringEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_Mi2dvLevelerSteeringEnable, ref p.Mi2dvLevelerSteeringEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_Mi2dialogEnhancerSteeringEnable, ref p.Mi2dialogEnhancerSteeringEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_Mi2surroundCompressorSteeringEnable, ref p.Mi2surroundCompressorSteeringEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_SurroundDecoderEnable, ref p.SurroundDecoderEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_SurroundBoost, ref p.SurroundBoost)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_DeDucking, ref p.DeDucking)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_DeAmount, ref p.DeAmount)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_DeEnable, ref p.DeEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_SurroundVirtualizerEnable, ref p.SurroundVirtualizerEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_HeightVirtualizerEnable, ref p.HeightVirtualizerEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_VirtualBassMode, ref p.VirtualBassMode)
+                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_VirtualBassSrcFreqs, blob =>
+                {
+                    int offset = 0;
+                    return ParseBlobInt(blob, ref p.VirtualBassSrcFreqsLow, ref offset)
+                        && ParseBlobInt(blob, ref p.VirtualBassSrcFreqsHigh, ref offset);
+                })
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_VirtualBassOverallGain, ref p.VirtualBassOverallGain)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_VirtualBassSlopeGain, ref p.VirtualBassSlopeGain)
+                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_VirtualBassSubgains, blob =>
+                {
+                    int offset = 0;
+                    return ParseBlobInt(blob, ref p.VirtualBassSubgainsCount, ref offset)
+                        && ParseBlobIntArray(blob, ref p.VirtualBassSubgains, ref offset);
+                })
+                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_VirtualBassMixFreqs, blob =>
+                {
+                    int offset = 0;
+                    return ParseBlobInt(blob, ref p.VirtualBassMixFreqsLow, ref offset)
+                        && ParseBlobInt(blob, ref p.VirtualBassMixFreqsHigh, ref offset);
+                })
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_Mi2virtSteeringEnable, ref p.Mi2virtSteeringEnable)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_BassExtractionEnable, ref p.BassExtractionEnable)
+                && GetPropertyStoreUInt(ref PropertyKeys.PKEY_FentetiaAPO_BassExtractionCutoffFrequency, ref p.BassExtractionCutoffFrequency)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_HeightFilterMode, ref p.HeightFilterMode)
+                && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_ProcessOptimizerEnable, ref p.ProcessOptimizerEnable)
+                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_ProcessOptimizerBands, blob =>
+                {
+                    int offset = 0;
+                    return ParseBlobUInt(blob, ref p.ProcessOptimizerBandsCount, ref offset)
+                        && ParseBlobUIntArray(blob, ref p.ProcessOptimizerBandsFreq, ref offset)
+                        && ParseBlobIntArray(blob, ref p.ProcessOptimizerBandsGains, ref offset);
+                })
+                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_TuningPartialOutputMode, blob =>
+                {
+                    int offset = 0;
+                    return ParseBlobUInt(blob, ref p.TuningPartialOutputModeChannels, ref offset)
+                        && ParseBlobIntArray(blob, ref p.TuningPartialOutputModeMatrix, ref offset);
+                })
+                && GetPropertyStoreUInt(ref PropertyKeys.PKEY_FentetiaAPO_VirtualizerFrontSpeakerAngle, ref p.VirtualizerFrontSpeakerAngle)
+                && GetPropertyStoreUInt(ref PropertyKeys.PKEY_FentetiaAPO_VirtualizerHeightSpeakerAngle, ref p.VirtualizerHeightSpeakerAngle)
+                && GetPropertyStoreUInt(ref PropertyKeys.PKEY_FentetiaAPO_VirtualizerSurroundSpeakerAngle, ref p.VirtualizerSurroundSpeakerAngle);
+            if (ok)
+            {
+                op_llcp = p;
+            }
         }
 
+        /// <summary>
+        /// The audio optimizer blob: band count, frequencies, then the ten gain arrays.
+        /// </summary>
+        private bool ParseAudioOptimizerBands(Blob blob, DAPParameters p)
+        {
+            int offset = 0;
+            bool ret = ParseBlobUInt(blob, ref p.AudioOptimizerBandsCount, ref offset)
+                && ParseBlobUIntArray(blob, ref p.AudioOptimizerBandsFreq, ref offset);
+            for (int i = 0; ret && i < p.AudioOptimizerBandsGains.Length; i++)
+            {
+                ret = ParseBlobIntArray(blob, ref p.AudioOptimizerBandsGains[i], ref offset);
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Reads back what UpdateVLLDP writes to the store; the channel-count and coefficient keys
+        /// only for the VLLDP12 layout. As in QueryLLCP, a partial result is dropped.
+        /// </summary>
         private void QueryVLLDP_APO()
         {
+            var p = new DAPParameters_VLLDP();
+            var aoGainsKey = IsXmlVer_VLLDP12
+                ? PropertyKeys.PKEY_FentetiaAPO_VLLDP_AudioOptimizerGains_8CH
+                : PropertyKeys.PKEY_FentetiaAPO_VLLDP_AudioOptimizerGains;
+            bool ok = GetPropertyStoreInt_VLLDP(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_SystemGain, ref p.system_gain)
+                && GetPropertyStoreInt_VLLDP(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_SystemPostgain, ref p.postgain)
+                && GetPropertyStoreUInt_VLLDP(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_AudioOptimizerEnable, ref p.audio_optimizer_enable)
+                && (p.audio_optimizer_gains_fusion = GetPropertyStoreIntArray(ref aoGainsKey)) != null
+                && GetPropertyStoreUInt_VLLDP(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_RegulatorTimbrePreservation, ref p.regulator_timbre_preservation)
+                && GetPropertyStoreUInt_VLLDP(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_RegulatorOverdrive, ref p.regulator_overdrive)
+                && GetPropertyStoreUInt_VLLDP(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_RegulatorRelaxationAmount, ref p.regulator_relaxation_amount)
+                && GetPropertyStoreUInt_VLLDP(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_RegulatorSpeakerDistortionEnable, ref p.regulator_speaker_distortion_enable)
+                && (p.regulator_isolated_bands = GetPropertyStoreIntArray(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_RegulatorIsolatedBands)) != null
+                && (p.regulator_thresholds_low = GetPropertyStoreIntArray(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_RegulatorThresholds_low)) != null
+                && (p.regulator_thresholds_high = GetPropertyStoreIntArray(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_RegulatorThresholds_high)) != null
+                && (!IsXmlVer_VLLDP12
+                    || (GetPropertyStoreInt_VLLDP(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_Max_Channels_Number, ref p.max_num_channels)
+                        && (p.coefficient_44 = GetPropertyStoreIntArray(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_FilterCoeffValues_44)) != null
+                        && (p.coefficient_48 = GetPropertyStoreIntArray(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_FilterCoeffValues_48)) != null
+                        && (p.coefficient_96 = GetPropertyStoreIntArray(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_FilterCoeffValues_96)) != null
+                        && (p.coefficient_192 = GetPropertyStoreIntArray(ref PropertyKeys.PKEY_FentetiaAPO_VLLDP_FilterCoeffValues_192)) != null));
+            if (ok)
+            {
+                op_vlldp_apo = p;
+            }
         }
 
+        /// <summary>
+        /// The processor has no getters: its state is its module list. The module for this
+        /// endpoint's form factor is selected, and the cache is dropped so that the next update
+        /// pushes everything to it.
+        /// </summary>
         private void QueryVLLDP_DSP()
         {
+            op_vlldp_dsp = null;
+            if (_dsp == null)
+            {
+                return;
+            }
+            int count = _dsp.GetModuleCount();
+            for (int i = 0; i < count; i++)
+            {
+                Guid deviceId;
+                uint formFactor, moduleType;
+                string name, version;
+                _dsp.GetModuleInfo((uint)i, out deviceId, out formFactor, out name, out moduleType, out version);
+                if (formFactor == (uint)FormFactor)
+                {
+                    _dsp.SelectModule(i);
+                    Version ver;
+                    IsDSPVer12 = Version.TryParse(version, out ver) && ver >= new Version(1, 2);
+                    break;
+                }
+            }
         }
 
         /// <summary>

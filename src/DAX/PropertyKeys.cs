@@ -7,7 +7,7 @@ namespace DAX
     /// one fmtid and differ only by pid. Within a shared fmtid, every pid must stay unique, or two
     /// names would read and write the same setting. For example, the f112024a set uses pids 0
     /// through 59 with no gaps, the 6945b39c set uses 101 through 134, and the c5e4949 set uses
-    /// 3000, 3001, 3010, 3011, 3200, 3201 and 3203. Hex case and leading zeros do not change a
+    /// 3000, 3001, 3010, 3011, 3012, 3200, 3201 and 3203. Hex case and leading zeros do not change a
     /// GUID's value, so 0x4B9E and 0x4b9e are the same component, and so are 0x82c and 0x082c or
     /// 0x3 and 0x03. That means all the c5e4949 keys belong to one set even though they are written
     /// differently. A new key in an existing set needs the same fmtid and an unused pid. The ranges
@@ -428,6 +428,11 @@ namespace DAX
 		public static PropertyKey PKEY_FentetiaAPO_VLLDP_VisRefreshRate = new PropertyKey { fmtid = new Guid(0xc5e4949, 0x7a67, 0x4b9e, 0x90, 0x69, 0x1d, 0x62, 0x59, 0x68, 0x24, 0x36), pid = 3011 };
 
 		/// <summary>
+		/// Volume Leveler VIS meter values (VT_VECTOR|VT_I4), written by the APO
+		/// </summary>
+		public static PropertyKey PKEY_FentetiaAPO_VLLDP_VisData = new PropertyKey { fmtid = new Guid(0xc5e4949, 0x7a67, 0x4b9e, 0x90, 0x69, 0x1d, 0x62, 0x59, 0x68, 0x24, 0x36), pid = 3012 };
+
+		/// <summary>
 		/// Volume Leveler PostGain (aka VLLDP PostGain)
 		///	Control Vol Leveler Postgain at Endpoint/Driver level
 		/// </summary>
@@ -522,6 +527,11 @@ namespace DAX
 		///  DAX Sound Radar Enable
 		///
 		public static PropertyKey PKEY_DAX_SoundRadar_Enable = new PropertyKey { fmtid = new Guid(0xA33C02BA, 0xBB48, 0x4491, 0xa7, 0x5d, 0x4f, 0x6f, 0x91, 0xf5, 0x01, 0xd1), pid = 1 };
+
+		///
+		///  DAX Sound Radar Sound Map (VT_VECTOR|VT_I4): sector edges followed by the same number of strengths
+		///
+		public static PropertyKey PKEY_DAX_SoundRadar_SoundMap = new PropertyKey { fmtid = new Guid(0xA33C02BA, 0xBB48, 0x4491, 0xa7, 0x5d, 0x4f, 0x6f, 0x91, 0xf5, 0x01, 0xd1), pid = 2 };
 
 		///
 		///  DAX Sound Radar Noise Floor

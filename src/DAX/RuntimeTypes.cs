@@ -18,6 +18,7 @@ namespace DAX
     [ComVisible(false)]
     public class Constants
     {
+        public const int S_OK = 0;
         public const int ENDPOINT_ALL = -1;
         /// <summary>
         /// All bits set, used as the value for every user.

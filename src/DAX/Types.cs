@@ -1,6 +1,4 @@
 using System;
-using DAX3_COMMON.Utils;
-using MMDAPIDLL;
 using System.IO;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -38,6 +36,49 @@ namespace DAX
             cbSize = x;
             pBlobData = y;
         }
+    }
+
+    [StructLayout(LayoutKind.Sequential)]
+    public struct PropertyKey
+    {
+        public Guid fmtid;
+        public uint pid;
+    }
+
+    /// <summary>
+    /// The value union starts at offset 8, after the type and the reserved words. Only the members
+    /// that are read or written here are declared.
+    /// </summary>
+    [StructLayout(LayoutKind.Explicit)]
+    public struct PropVariant
+    {
+        [FieldOffset(0)]
+        public VarEnum vt;
+
+        [FieldOffset(8)]
+        public int lValue;
+
+        [FieldOffset(8)]
+        public uint ulValue;
+
+        [FieldOffset(8)]
+        public Cal cal;
+
+        [FieldOffset(8)]
+        public Blob blob;
+
+        [FieldOffset(8)]
+        public IntPtr pwszVal;
+    }
+
+    /// <summary>
+    /// Both methods return an HRESULT. Buffers handed out by GetValue belong to the caller.
+    /// </summary>
+    public interface IPropertyStore
+    {
+        int GetValue(ref PropertyKey key, out PropVariant pv);
+
+        int SetValue(ref PropertyKey key, ref PropVariant pv);
     }
 
     public class AttribValue
@@ -155,6 +196,36 @@ namespace DAX
 
             return true;
         }
+    }
+
+    public class Setting
+    {
+        public string Name;
+        public string Value;
+
+        public Setting()
+        {
+        }
+
+        public Setting(string name, string value)
+        {
+            Name = name;
+            Value = value;
+        }
+    }
+
+    public class ProfileItem
+    {
+        public string Name;
+        public string SelectedSubProfile;
+        public List<Setting> TuneList;
+        public List<SubProfileItem> SubProfileList;
+    }
+
+    public class SubProfileItem
+    {
+        public string Name;
+        public List<Setting> TuneList;
     }
     #endregion
 }
