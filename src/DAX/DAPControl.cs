@@ -383,13 +383,8 @@ namespace DAX
                 && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_VolumeLevelerEnable, ref p.VolumeLevelerEnable)
                 && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_VolumeLevelerAmount, ref p.VolumeLevelerAmount)
                 && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_IeqAmount, ref p.IeqAmount)
-                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_IeqBands, blob =>
-                {
-                    int offset = 0;
-                    return ParseBlobUInt(blob, ref p.IeqBandsCount, ref offset)
-                        && ParseBlobUIntArray(blob, ref p.IeqBandsCenters, ref offset)
-                        && ParseBlobIntArray(blob, ref p.IeqBandsTargets, ref offset);
-                })
+                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_IeqBands,
+                    blob => ParseBands(blob, ref p.IeqBandsCount, ref p.IeqBandsCenters, ref p.IeqBandsTargets))
                 && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_BassEnhancerEnable, ref p.BassEnhancerEnable)
                 && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_BassEnhancerBoost, ref p.BassEnhancerBoost)
                 && GetPropertyStoreUInt(ref PropertyKeys.PKEY_FentetiaAPO_BassEnhancerCutoffFrequency, ref p.BassEnhancerCutoffFrequency)
@@ -398,13 +393,8 @@ namespace DAX
                 && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_AudioOptimizerBands_10ch, blob => ParseAudioOptimizerBands(blob, p))
                 && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_AudioOptimizerEnable, ref p.AudioOptimizerEnable)
                 && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_GraphicEqualizerEnable, ref p.GraphicEqualizerEnable)
-                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_GraphicEqualizerBands, blob =>
-                {
-                    int offset = 0;
-                    return ParseBlobUInt(blob, ref p.GraphicEqualizerBandsCount, ref offset)
-                        && ParseBlobUIntArray(blob, ref p.GraphicEqualizerBandsFreq, ref offset)
-                        && ParseBlobIntArray(blob, ref p.GraphicEqualizerBandsGains, ref offset);
-                })
+                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_GraphicEqualizerBands,
+                    blob => ParseBands(blob, ref p.GraphicEqualizerBandsCount, ref p.GraphicEqualizerBandsFreq, ref p.GraphicEqualizerBandsGains))
                 && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_RegulatorTuning, blob =>
                 {
                     int offset = 0;
@@ -459,13 +449,8 @@ namespace DAX
                 && GetPropertyStoreUInt(ref PropertyKeys.PKEY_FentetiaAPO_BassExtractionCutoffFrequency, ref p.BassExtractionCutoffFrequency)
                 && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_HeightFilterMode, ref p.HeightFilterMode)
                 && GetPropertyStoreInt(ref PropertyKeys.PKEY_FentetiaAPO_ProcessOptimizerEnable, ref p.ProcessOptimizerEnable)
-                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_ProcessOptimizerBands, blob =>
-                {
-                    int offset = 0;
-                    return ParseBlobUInt(blob, ref p.ProcessOptimizerBandsCount, ref offset)
-                        && ParseBlobUIntArray(blob, ref p.ProcessOptimizerBandsFreq, ref offset)
-                        && ParseBlobIntArray(blob, ref p.ProcessOptimizerBandsGains, ref offset);
-                })
+                && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_ProcessOptimizerBands,
+                    blob => ParseBands(blob, ref p.ProcessOptimizerBandsCount, ref p.ProcessOptimizerBandsFreq, ref p.ProcessOptimizerBandsGains))
                 && GetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_TuningPartialOutputMode, blob =>
                 {
                     int offset = 0;
@@ -479,6 +464,17 @@ namespace DAX
             {
                 op_llcp = p;
             }
+        }
+
+        /// <summary>
+        /// The band layout: count, then length-prefixed frequencies and gains.
+        /// </summary>
+        private bool ParseBands(Blob blob, ref uint count, ref uint[] frequencies, ref int[] gains)
+        {
+            int offset = 0;
+            return ParseBlobUInt(blob, ref count, ref offset)
+                && ParseBlobUIntArray(blob, ref frequencies, ref offset)
+                && ParseBlobIntArray(blob, ref gains, ref offset);
         }
 
         /// <summary>

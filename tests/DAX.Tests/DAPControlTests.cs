@@ -45,10 +45,7 @@ namespace DAX.Tests
 
         private void Update(DAPControl control, Action<DAPParameters, DAPParameters_VLLDP> change = null)
         {
-            var llcp = new DAPParameters();
-            DAPParameters_VLLDP vlldp = null;
-            _tuning.GetDAPTuningData(ref llcp);
-            _tuning.GetDAPTuningData_VLLDP(ref vlldp);
+            var (llcp, vlldp) = Parameters(_tuning);
             change?.Invoke(llcp, vlldp);
             control.Update(llcp, vlldp);
         }

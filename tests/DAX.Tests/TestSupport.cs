@@ -70,6 +70,18 @@ namespace DAX.Tests
         public static string NewAuthCode() => "{" + Guid.NewGuid() + "}";
 
         /// <summary>
+        /// The parameters the service pushes for the tuning's current profile.
+        /// </summary>
+        public static (DAPParameters, DAPParameters_VLLDP) Parameters(TuningFileManager tuning)
+        {
+            var llcp = new DAPParameters();
+            DAPParameters_VLLDP vlldp = null;
+            tuning.GetDAPTuningData(ref llcp);
+            tuning.GetDAPTuningData_VLLDP(ref vlldp);
+            return (llcp, vlldp);
+        }
+
+        /// <summary>
         /// A blob as the 32-bit values it holds.
         /// </summary>
         public static int[] Ints(object blob)

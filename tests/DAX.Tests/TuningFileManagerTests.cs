@@ -38,10 +38,7 @@ namespace DAX.Tests
             using (var tuning = new TuningFileManager("default"))
             {
                 tuning.RuntimeMgr.SelectedProfile = "game_shooter";
-                var llcp = new DAPParameters();
-                DAPParameters_VLLDP vlldp = null;
-                tuning.GetDAPTuningData(ref llcp);
-                tuning.GetDAPTuningData_VLLDP(ref vlldp);
+                var (llcp, vlldp) = Parameters(tuning);
 
                 Assert.Equal(9, llcp.DeAmount);
                 Assert.Equal(Frequencies, llcp.IeqBandsCenters);
@@ -96,10 +93,7 @@ namespace DAX.Tests
                 Assert.Equal("blue", tuning.DefaultUITheme);
                 Assert.False(tuning.IsXmlVer_VLLDP12);
                 tuning.RuntimeMgr.SelectedProfile = "game_user1";
-                var llcp = new DAPParameters();
-                DAPParameters_VLLDP vlldp = null;
-                tuning.GetDAPTuningData(ref llcp);
-                tuning.GetDAPTuningData_VLLDP(ref vlldp);
+                var (llcp, vlldp) = Parameters(tuning);
                 Assert.Equal(5, llcp.DeAmount);
                 Assert.Equal(OptimizerGains, llcp.AudioOptimizerBandsGains[1]);
                 Assert.Null(vlldp.coefficient_48);
