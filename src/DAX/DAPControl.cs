@@ -127,11 +127,13 @@ namespace DAX
                     int size = (int)v.cal.cElems;
                     int[] array = new int[size];
                     Marshal.Copy(v.cal.pElems, array, 0, size);
+                    Marshal.FreeHGlobal(v.cal.pElems);
                     return array;
                 }
-                // Frees the vector buffer when the type or count does not match. An empty vector
-                // returns null.
-                Marshal.FreeHGlobal(v.cal.pElems);
+                // Frees the buffer of an empty vector, which returns null. Other types hold no
+                // vector buffer.
+                if (v.vt == (VarEnum.VT_VECTOR | VarEnum.VT_I4))
+                    Marshal.FreeHGlobal(v.cal.pElems);
             }
             return null;
         }
@@ -1062,12 +1064,12 @@ namespace DAX
             }
 
             // Builds the combined gain array that both targets receive. Each optimizer gain array
-            // has the graphic equalizer gains added in place, element by element, and the results
-            // are joined in array order. The addition changes the arrays held by newParam, so
-            // those arrays keep the summed values after this call. For example, two arrays {1,2,3}
-            // and {4,5,6} with equalizer gains {10,10,10} become {11,12,13,14,15,16}.
+            // has the graphic equalizer gains added to a copy, element by element, and the results
+            // are joined in array order. The arrays held by newParam keep the tuning's values, so
+            // the same parameters can be pushed again. For example, two arrays {1,2,3} and {4,5,6}
+            // with equalizer gains {10,10,10} become {11,12,13,14,15,16}.
             IEnumerable<int> list = new int[] { };
-            foreach (var array in newParam.audio_optimizer_gains)
+            foreach (var array in newParam.audio_optimizer_gains.Select(t => CloneArray(t)))
             {
                 // Every array is checked against the length of the first one only, so all
                 // optimizer arrays are assumed to match its length. When the equalizer length

@@ -105,6 +105,11 @@ namespace DAX.Tests
 
             Update(control, (llcp, vlldp) => vlldp.graphic_equalizer_gains = new int[5]);
             Assert.Equal(OptimizerGains.Concat(OptimizerGains), (int[])dsp.Values["SetAudioOptimizerGains_8CH"]);
+
+            var (sameLlcp, sameVlldp) = Parameters(_tuning);
+            control.Update(sameLlcp, sameVlldp);
+            control.Update(sameLlcp, sameVlldp);
+            Assert.Equal(fused.Concat(fused), (int[])dsp.Values["SetAudioOptimizerGains_8CH"]);
         }
 
         [Fact]
