@@ -43,7 +43,6 @@ namespace DAX
         #endregion
 
         #region Member Variables
-        private string m_frequency;
         private bool m_disposed = false;
         private RuntimeManager m_runtimeManager; //for DMS 1.2.0
 
@@ -108,31 +107,28 @@ namespace DAX
 
             m_speakerTuningFile = OpenTuningFile(tuningFile);
 
+            // The settings text is CRLF-separated "key=value" lines. The native buffer must go
+            // back through FreeBuffer, not the managed allocator, also when parsing fails.
+            IntPtr settingsBuffer = ParseSettings(m_speakerTuningFile);
             try
             {
-                // The settings text is CRLF-separated "key=value" lines. The native buffer must go
-                // back through FreeBuffer, not the managed allocator.
-                IntPtr ip = ParseSettings(m_speakerTuningFile);
                 var stringSeparators = new string[] { "\r\n" };
-                string settings = Marshal.PtrToStringAnsi(ip);
+                string settings = Marshal.PtrToStringAnsi(settingsBuffer);
                 if (!String.IsNullOrEmpty(settings))
                 {
                     foreach (string setting in settings.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries))
                     {
                         // The split is limited to 2 parts, so a value may itself contain '='. A
-                        // line with no '=' yields one part, and the next line throws, which
-                        // returns from the constructor early.
+                        // line with no '=' yields one part, and the next line throws out of the
+                        // constructor.
                         var keyValue = setting.Split(new char[] { '=' }, 2);
                         m_settings[keyValue[0]] = keyValue[1];
                     }
                 }
-                FreeBuffer(ip);
             }
-            catch (Exception)
+            finally
             {
-                // Returning here leaves m_runtimeManager null. Any later member that touches the
-                // runtime manager will then fail with a null reference.
-                return;
+                FreeBuffer(settingsBuffer);
             }
 
             try
@@ -151,7 +147,8 @@ namespace DAX
             }
             catch (Exception)
             {
-                return;
+                // A failure here leaves no half-built manager behind; it ends the construction.
+                throw;
             }
 
             // The runtime manager is created only after m_settings is filled. SKU, Operator and
@@ -581,11 +578,11 @@ namespace DAX
 
                     var frequencyPrefixLength = ("frequency=").Length;
                     // The band frequency list is taken from the first "frequency=" line up to its
-                    // CRLF. It is kept in one shared field, so the most recent parse, speaker or
-                    // headphone, wins.
+                    // CRLF. It is kept with the profile's values, so each device and profile keeps
+                    // its own.
                     var frequencyIndex = text.IndexOf("frequency=") + frequencyPrefixLength;
                     var frequencyEndIndex = text.IndexOf("\r\n", frequencyIndex);
-                    m_frequency = text.Substring(frequencyIndex, frequencyEndIndex - frequencyIndex);
+                    m_speakerLLCPTuning[operatingMode][profile]["frequency"] = text.Substring(frequencyIndex, frequencyEndIndex - frequencyIndex);
 
                     ParseTuningFromText(stringSeparators, text, DAPStartString, m_speakerLLCPTuning[operatingMode][profile]);
                     ParseTuningFromText(stringSeparators, text, VLLDPStartString, m_speakerVLLDPTuning[operatingMode][profile]);
@@ -686,7 +683,7 @@ namespace DAX
                 var frequencyPrefixLength = ("frequency=").Length;
                 var frequencyIndex = text.IndexOf("frequency=") + frequencyPrefixLength;
                 var frequencyEndIndex = text.IndexOf("\r\n", frequencyIndex);
-                m_frequency = text.Substring(frequencyIndex, frequencyEndIndex - frequencyIndex);
+                m_headphoneLLCPTuning[brand][model][profile]["frequency"] = text.Substring(frequencyIndex, frequencyEndIndex - frequencyIndex);
 
                 ParseTuningFromText(stringSeparators, text, DAPStartString, m_headphoneLLCPTuning[brand][model][profile]);
                 ParseTuningFromText(stringSeparators, text, VLLDPStartString, m_headphoneVLLDPTuning[brand][model][profile]);
@@ -698,9 +695,8 @@ namespace DAX
         }
 
         /// <summary>
-        /// Fills the processing parameters for the current device and profile. The first
-        /// GetDAPTuningValue call must come before m_frequency is read, because that call triggers
-        /// the parse that sets it.
+        /// Fills the processing parameters for the current device and profile. The band
+        /// frequencies come from the file's block for them, never from a user value.
         /// </summary>
         public void GetDAPTuningData(ref DAPParameters dParam)
         {
@@ -709,7 +705,7 @@ namespace DAX
                 ETWLogger.LOG_INFO($"Get tuning data : Endpoint - {(EndpointNameforXml)}, Profile - {CurProfileForTuningXml}, Brand - {CurDevState.brand}, Model - {CurDevState.model}, Operating Mode - {CurDevState.operatingMode}");
 
                 dParam.AudioOptimizerEnable = Convert.ToInt32(GetDAPTuningValue("audio-optimizer-enable"));
-                var AoBandsFreq = Util.ConvertStringToUIntArray(m_frequency);
+                var AoBandsFreq = Util.ConvertStringToUIntArray(GetDAPTuningValue("frequency", true));
 
                 #region AudioOptimizer
                 dParam.AudioOptimizerBandsFreq = AoBandsFreq;

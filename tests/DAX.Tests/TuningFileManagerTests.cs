@@ -57,6 +57,30 @@ namespace DAX.Tests
         }
 
         [Fact]
+        public void Settings_WithALineWithoutAValue_FailTheConstruction()
+        {
+            var file = _data.TuningFile("default.xml");
+            File.WriteAllText(file, File.ReadAllText(file).Replace("<install_option>full<", "<install_option>full&#13;&#10;lite<"));
+            Assert.ThrowsAny<Exception>(() => new TuningFileManager("default"));
+        }
+
+        [Fact]
+        public void BandFrequencies_FollowTheCurrentDevice()
+        {
+            var file = _data.TuningFile("Headphone/Headphone_Default_Generic.xml");
+            File.WriteAllText(file, File.ReadAllText(file).Replace("<frequency>20,", "<frequency>30,"));
+            using (var tuning = new TuningFileManager("default"))
+            {
+                tuning.MappingHeadphoneTuningFiles();
+                Parameters(tuning);
+                tuning.UpdateEndpointStatus(EndpointFormFactor.Headphones, "hp");
+                Assert.Equal(30u, Parameters(tuning).Item1.IeqBandsCenters[0]);
+                tuning.UpdateEndpointStatus(EndpointFormFactor.Speakers, "speaker");
+                Assert.Equal(Frequencies, Parameters(tuning).Item1.IeqBandsCenters);
+            }
+        }
+
+        [Fact]
         public void UserValues_OverrideTheFileWhileProcessingIsOn()
         {
             using (var tuning = new TuningFileManager("default"))
