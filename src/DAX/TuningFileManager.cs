@@ -44,9 +44,9 @@ namespace DAX
 
         #region Member Variables
         private bool m_disposed = false;
-        private RuntimeManager m_runtimeManager; //for DMS 1.2.0
+        private RuntimeManager m_runtimeManager;
 
-        public RuntimeManager RuntimeMgr => m_runtimeManager; //for DMS 1.2.0
+        public RuntimeManager RuntimeMgr => m_runtimeManager;
 
         public Dictionary<string, DAXAPIImplement.IEQType> _ieqConstants;
         #endregion
@@ -80,7 +80,6 @@ namespace DAX
         private string[] _newChannelNames = new string[] { "ch_00", "ch_01", "ch_02", "ch_03", "ch_04", "ch_05", "ch_06", "ch_07", "ch_08", "ch_09" };
         #endregion
 
-        #region DMS 1.2.0
         public TuningFileManager(string systemID)
         {
             if (systemID == ConstStrs.DefaultSystemID)
@@ -194,7 +193,6 @@ namespace DAX
             Dispose(true);
             GC.SuppressFinalize(this);
         }
-        #endregion
 
         #region Informational Interface
         /// <summary>
@@ -214,7 +212,6 @@ namespace DAX
 
             if (CurDevState.curFormFactor == EndpointFormFactor.Headphones || CurDevState.curFormFactor == EndpointFormFactor.Headset)
             {
-                // 2.3 Multichannel support
                 var index = GetPeripheralIndex(endpointUniqueID);
                 // No peripheral is stored for this endpoint, so the code prefers a file whose
                 // brand or model is "Default", and otherwise takes the first entry. If
@@ -251,7 +248,6 @@ namespace DAX
         public string TuningDate { get; private set; }
         
 
-        #region DMS 1.2.0
         /// <summary>
         /// This is the endpoint name passed to the native parser. Headset is tuned as "headphone".
         /// </summary>
@@ -295,7 +291,6 @@ namespace DAX
             }
         }
         #endregion
-        #endregion
 
         #region Getters
         #region About Runtime manager
@@ -317,7 +312,7 @@ namespace DAX
         {
             get
             {
-                //해당 모드는 UI Theme를 지원하지 않으므로, Blue 테마로 고정함. - 2.3 Sync
+                // HDAC files carry no UI theme, so the blue theme is fixed for them.
                 return (IsXmlVer_HDAC) ? "blue" : m_settings["default_uitheme"];
             }
         }
@@ -471,7 +466,6 @@ namespace DAX
             }
         }
 
-       //for DMS 1.2.0
         public string GetVLLDPTuningValue(string tuningName, bool onlyGetDefault = false)
         {
             lock (m_locker)
@@ -523,14 +517,12 @@ namespace DAX
             return m_speakerLLCPTuning[orientation][profile][tuningName];
         }
 
-        //for DMS 1.2.0
         private string GetSpeakerVLLDPTuningValue(string operatingMode, string profile, string tuningName)
         {
             string orientation = ParseSpeakerTuningFromFile(operatingMode, profile);
             return m_speakerVLLDPTuning[orientation][profile][tuningName];
         }
 
-        //for DMS 1.2.0
         private string ParseSpeakerTuningFromFile(string operatingMode, string profile)
         {
             string orientation;
