@@ -1,9 +1,7 @@
 using MMDeviceAPILib;
 using System;
 using System.Collections.Generic;
-using System.IO.Compression;
 using System.Linq;
-using System.Linq.Expressions;
 using System.Runtime.InteropServices;
 using ValleRio;
 
@@ -118,7 +116,7 @@ namespace DAX
         {
             if (_apo != null)
             {
-                PropVariant v = new PropVariant();
+                PropVariant v;
                 _apo.GetValue(ref key, out v);
                 // Only a non-empty vector of 32-bit signed ints is accepted. Any other type
                 // returns null.
@@ -142,14 +140,13 @@ namespace DAX
         {
             if (_apo != null)
             {
-                int[] array = values;
                 // Four bytes per element. The buffer is freed right after SetValue, so the store
                 // has to take its own copy during the call.
-                IntPtr arrayPtr = Marshal.AllocHGlobal(4 * array.Length);
-                Marshal.Copy(array, 0, arrayPtr, array.Length);
+                IntPtr arrayPtr = Marshal.AllocHGlobal(4 * values.Length);
+                Marshal.Copy(values, 0, arrayPtr, values.Length);
                 PropVariant v = new PropVariant();
                 v.vt = VarEnum.VT_VECTOR | VarEnum.VT_I4;
-                v.cal.cElems = (uint)array.Length;
+                v.cal.cElems = (uint)values.Length;
                 v.cal.pElems = arrayPtr;
                 _apo.SetValue(ref key, ref v);
                 Marshal.FreeHGlobal(arrayPtr);
@@ -182,10 +179,9 @@ namespace DAX
         {
             if (_apo != null)
             {
-                int[] array = values;
-                int size = 4 * array.Length;
+                int size = 4 * values.Length;
                 IntPtr arrayPtr = Marshal.AllocHGlobal(size);
-                Marshal.Copy(array, 0, arrayPtr, array.Length);
+                Marshal.Copy(values, 0, arrayPtr, values.Length);
                 PropVariant v = new PropVariant();
                 v.vt = VarEnum.VT_BLOB;
                 v.blob.cbSize = (uint)size;

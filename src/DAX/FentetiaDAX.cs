@@ -42,11 +42,10 @@ namespace DAX
         //Activate the API by calling this. authCode is a 38-Byte string including '{' and '}'
         public bool Initialize(string authCode)
         {
-            uint tempID = 0;
             // The new session is opened before the old one is closed, so a failed login leaves any
             // existing session in place. A zero result means the login failed, and the method
             // returns false without touching id.
-            tempID = apiObj.Login(authCode);
+            uint tempID = apiObj.Login(authCode);
 
             if (tempID != 0)
             {

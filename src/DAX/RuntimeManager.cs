@@ -207,7 +207,7 @@ namespace DAX
                 {
                     // Returns null when no main profile is selected, no profile list exists, or
                     // the active profile has no entry.
-                    if (null != (ActiveMainProfile) && null != _runtimeCfg.ProfileList)
+                    if (null != ActiveMainProfile && null != _runtimeCfg.ProfileList)
                     {
                         var prof = _runtimeCfg.ProfileList.FirstOrDefault(t => t.Name == ActiveMainProfile);
                         if (null != prof)
@@ -443,8 +443,7 @@ namespace DAX
         {
             lock (_lock)
             {
-                ProfNameUtil pu;
-                pu = new ProfNameUtil(profile);
+                ProfNameUtil pu = new ProfNameUtil(profile);
                 if (pu.HasSubProfile)
                 {
                     var mp = pu.MainName;

@@ -102,7 +102,7 @@ namespace DAX
             IsXmlVer_HDAC = (int.Parse(TuningXmlVersion.Replace(".", "")) <= 310) ;
             // Only the exact string "3.3.0" turns on the VLLDP12 layout. That layout switches
             // channel names to ch_NN and enables the output-mode and filter-coefficient reads.
-            IsXmlVer_VLLDP12 = (TuningXmlVersion == "3.3.0") ? true : false;
+            IsXmlVer_VLLDP12 = TuningXmlVersion == "3.3.0";
 
             m_speakerTuningFile = OpenTuningFile(tuningFile);
 
@@ -130,25 +130,15 @@ namespace DAX
                 FreeBuffer(settingsBuffer);
             }
 
-            try
-            {
-                // Date is read before version. Each string is copied to managed memory before its
-                // buffer is freed, because the pointer is invalid after FreeBuffer.
-                IntPtr ip = ParseTuningDate(m_speakerTuningFile);
-                string tuningDate = Marshal.PtrToStringAnsi(ip);
-                TuningDate = tuningDate;
-                FreeBuffer(ip);
+            // Date is read before version. Each string is copied to managed memory before its
+            // buffer is freed, because the pointer is invalid after FreeBuffer.
+            IntPtr ip = ParseTuningDate(m_speakerTuningFile);
+            TuningDate = Marshal.PtrToStringAnsi(ip);
+            FreeBuffer(ip);
 
-                ip = ParseTuningVersion(m_speakerTuningFile);
-                string tuningVersion = Marshal.PtrToStringAnsi(ip);
-                TuningVersion = tuningVersion;
-                FreeBuffer(ip);
-            }
-            catch (Exception)
-            {
-                // A failure here leaves no half-built manager behind; it ends the construction.
-                throw;
-            }
+            ip = ParseTuningVersion(m_speakerTuningFile);
+            TuningVersion = Marshal.PtrToStringAnsi(ip);
+            FreeBuffer(ip);
 
             // The runtime manager is created only after m_settings is filled. SKU, Operator and
             // DefaultProfile all read from m_settings and throw if a key is absent.
@@ -266,7 +256,7 @@ namespace DAX
             {
                 lock (m_locker)
                 {
-                    if (IsXmlVer_HDAC == true) {
+                    if (IsXmlVer_HDAC) {
                         return m_runtimeManager.FentetiaEnable ? m_runtimeManager.ActiveMainProfile : MainProfileType.off.ToString();
                     }
                     else {
@@ -437,12 +427,12 @@ namespace DAX
                 {
                     string value = null;
 
-                    if (onlyGetDefault == false && m_runtimeManager.FentetiaEnable == true)
+                    if (!onlyGetDefault && m_runtimeManager.FentetiaEnable)
                     {
                         value = m_runtimeManager.GetSelectedProfileInfo(tuningName);
                     }
 
-                    if (String.IsNullOrEmpty(value) == true)
+                    if (String.IsNullOrEmpty(value))
                     {
                         if (CurDevState.curFormFactor == EndpointFormFactor.Headphones || CurDevState.curFormFactor == EndpointFormFactor.Headset)
                         {
@@ -474,12 +464,12 @@ namespace DAX
                 {
                     string value = null;
 
-                    if (onlyGetDefault == false && m_runtimeManager.FentetiaEnable == true)
+                    if (!onlyGetDefault && m_runtimeManager.FentetiaEnable)
                     {
                         value = m_runtimeManager.GetSelectedProfileInfo(tuningName);
                     }
 
-                    if (String.IsNullOrEmpty(value) == true)
+                    if (String.IsNullOrEmpty(value))
                     {
                         if (CurDevState.curFormFactor == EndpointFormFactor.Headphones || CurDevState.curFormFactor == EndpointFormFactor.Headset)
                         {
