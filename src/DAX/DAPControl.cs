@@ -869,12 +869,12 @@ namespace DAX
                 // Same layout as the equalizer bands: count, then length-prefixed frequencies and
                 // gains.
                 int size = 12 + 4 * np.GraphicEqualizerBandsFreq.Length + 4 * np.GraphicEqualizerBandsGains.Length;
-                IntPtr src = Marshal.AllocHGlobal(size);
-                IntPtr progress = CopyUint(np.GraphicEqualizerBandsCount, src);
-                progress = CopyUintArray(np.GraphicEqualizerBandsFreq, progress);
-                progress = CopyIntArray(np.GraphicEqualizerBandsGains, progress);
-                SetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_GraphicEqualizerBands, src, size);
-                Marshal.FreeHGlobal(src);
+                IntPtr data = Marshal.AllocHGlobal(size);
+                IntPtr dataProgress = CopyUint(np.GraphicEqualizerBandsCount, data);
+                dataProgress = CopyUintArray(np.GraphicEqualizerBandsFreq, dataProgress);
+                dataProgress = CopyIntArray(np.GraphicEqualizerBandsGains, dataProgress);
+                SetPropertyStoreBlob(ref PropertyKeys.PKEY_FentetiaAPO_GraphicEqualizerBands, data, size);
+                Marshal.FreeHGlobal(data);
             });
 
             UpdateRegulatorTuning(forceUpdate, ref op_llcp, param, np =>

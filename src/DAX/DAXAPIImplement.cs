@@ -496,7 +496,7 @@ namespace DAX
             return Array.IndexOf(ConstStrs.OperatingModes, TuningMgr.CurDevState.operatingMode);
         }
 
-        public string GetOpearatorInfo(uint id)
+        public string GetOperatorInfo(uint id)
         {
             return TuningMgr.InstallOptions;
         }

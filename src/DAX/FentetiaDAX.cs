@@ -203,7 +203,7 @@ namespace DAX
         {
             get
             {
-                return apiObj.GetOpearatorInfo(id);
+                return apiObj.GetOperatorInfo(id);
             }
         }
 

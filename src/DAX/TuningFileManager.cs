@@ -195,8 +195,8 @@ namespace DAX
 
             // This mirrors the constructor. The form factor reaches the runtime manager only for
             // the "quavilor" operator.
-            var ffInt = (Operator.ToLower() == "quavilor" ? CurDevState.curFormFactor : EndpointFormFactor.Speakers);
-            m_runtimeManager.LoadRuntimeConfig(ffInt, Operator.ToLower());
+            var runtimeFormFactor = (Operator.ToLower() == "quavilor" ? CurDevState.curFormFactor : EndpointFormFactor.Speakers);
+            m_runtimeManager.LoadRuntimeConfig(runtimeFormFactor, Operator.ToLower());
             if (m_runtimeManager.SelectedProfile == null)
                 m_runtimeManager.SelectedProfile = DefaultProfile;
 
@@ -357,14 +357,14 @@ namespace DAX
                     try
                     {
                         _ieqConstants = new Dictionary<string, DAXAPIImplement.IEQType>();
-                        foreach (DAXAPIImplement.IEQType ht in Enum.GetValues(typeof(DAXAPIImplement.IEQType)))
+                        foreach (DAXAPIImplement.IEQType ieqType in Enum.GetValues(typeof(DAXAPIImplement.IEQType)))
                         {
-                            if (ht == DAXAPIImplement.IEQType.IEQ_UNKNOWN)
+                            if (ieqType == DAXAPIImplement.IEQType.IEQ_UNKNOWN)
                                 continue;
 
-                            string enumString = Marshal.PtrToStringAnsi(GetXmlConstantValue(ht.ToString()));
+                            string enumString = Marshal.PtrToStringAnsi(GetXmlConstantValue(ieqType.ToString()));
                             if (enumString != null)
-                                _ieqConstants[enumString] = ht;
+                                _ieqConstants[enumString] = ieqType;
                         }
                     }
                     catch (Exception)
@@ -775,11 +775,11 @@ namespace DAX
                 dParam.RegulatorRelaxationAmount = Convert.ToInt32(GetDAPTuningValue("regulator-relaxation-amount"));
                 dParam.RegulatorTimbrePreservation = Convert.ToInt32(GetDAPTuningValue("regulator-timbre-preservation"));
 
-                var RG_Tuning = Util.SplitGains(GetDAPTuningValue("regulator-tuning"));
+                var regulatorTuning = Util.SplitGains(GetDAPTuningValue("regulator-tuning"));
                 dParam.RegulatorTuningBandCenters = AoBandsFreq;
-                dParam.RegulatorTuningLowThresholds = Util.ConvertStringToIntArray(RG_Tuning["threshold_low"]);
-                dParam.RegulatorTuningHighThresholds = Util.ConvertStringToIntArray(RG_Tuning["threshold_high"]);
-                dParam.RegulatorTuningIsolatedBands = Util.ConvertStringToIntArray(RG_Tuning["isolated_band"]);
+                dParam.RegulatorTuningLowThresholds = Util.ConvertStringToIntArray(regulatorTuning["threshold_low"]);
+                dParam.RegulatorTuningHighThresholds = Util.ConvertStringToIntArray(regulatorTuning["threshold_high"]);
+                dParam.RegulatorTuningIsolatedBands = Util.ConvertStringToIntArray(regulatorTuning["isolated_band"]);
 
                 dParam.RegulatorTuningBandsCount = Convert.ToUInt32(dParam.RegulatorTuningBandCenters.Length);
                 #endregion
@@ -807,9 +807,9 @@ namespace DAX
                 // Output-mode data exists only in 3.3.0 tuning files.
                 if (IsXmlVer_VLLDP12)
                 {
-                    var RG_OM = Util.SplitGains(GetDAPTuningValue("output-mode"));
-                    dParam.TuningPartialOutputModeChannels = Convert.ToUInt32(RG_OM["nb_output_channels"]);
-                    dParam.TuningPartialOutputModeMatrix = Util.ConvertStringToIntArray(RG_OM["mix_matrix"]);
+                    var outputMode = Util.SplitGains(GetDAPTuningValue("output-mode"));
+                    dParam.TuningPartialOutputModeChannels = Convert.ToUInt32(outputMode["nb_output_channels"]);
+                    dParam.TuningPartialOutputModeMatrix = Util.ConvertStringToIntArray(outputMode["mix_matrix"]);
                 }
             }
         }
@@ -840,27 +840,27 @@ namespace DAX
                     dParam.audio_optimizer_gains.Add(Util.ConvertStringToIntArray(AudioOptimizerGains[ChannelNames[channelIndex]]));
                 }
 
-                var RG_Tuning = Util.SplitGains(GetVLLDPTuningValue("regulator-tuning"));
+                var regulatorTuning = Util.SplitGains(GetVLLDPTuningValue("regulator-tuning"));
 
                 dParam.regulator_timbre_preservation = Convert.ToUInt32(GetVLLDPTuningValue("regulator-timbre-preservation"));
                 dParam.regulator_overdrive = Convert.ToUInt32(GetVLLDPTuningValue("regulator-overdrive"));
                 dParam.regulator_relaxation_amount = Convert.ToUInt32(GetVLLDPTuningValue("regulator-relaxation-amount"));
                 dParam.regulator_speaker_distortion_enable = Convert.ToUInt32(GetVLLDPTuningValue("regulator-speaker-dist-enable"));
 
-                dParam.regulator_thresholds_high = Util.ConvertStringToIntArray(RG_Tuning["threshold_high"]);
-                dParam.regulator_thresholds_low = Util.ConvertStringToIntArray(RG_Tuning["threshold_low"]);
-                dParam.regulator_isolated_bands = Util.ConvertStringToIntArray(RG_Tuning["isolated_band"]);
+                dParam.regulator_thresholds_high = Util.ConvertStringToIntArray(regulatorTuning["threshold_high"]);
+                dParam.regulator_thresholds_low = Util.ConvertStringToIntArray(regulatorTuning["threshold_low"]);
+                dParam.regulator_isolated_bands = Util.ConvertStringToIntArray(regulatorTuning["isolated_band"]);
 
 
                 // Filter coefficients per sample rate exist only in 3.3.0 tuning files.
                 if (IsXmlVer_VLLDP12)
                 {
-                    var RG_Coff = Util.SplitGains(GetVLLDPTuningValue("filter_coefficients"));
-                    dParam.coefficient_44 = Util.ConvertStringToIntArray(RG_Coff["coefficient_44"]);
-                    dParam.coefficient_48 = Util.ConvertStringToIntArray(RG_Coff["coefficient_48"]);
-                    dParam.coefficient_96 = Util.ConvertStringToIntArray(RG_Coff["coefficient_96"]);
-                    dParam.coefficient_192 = Util.ConvertStringToIntArray(RG_Coff["coefficient_192"]);
-                    dParam.max_num_channels = Convert.ToInt32(RG_Coff["max_num_channels"]);
+                    var filterCoefficients = Util.SplitGains(GetVLLDPTuningValue("filter_coefficients"));
+                    dParam.coefficient_44 = Util.ConvertStringToIntArray(filterCoefficients["coefficient_44"]);
+                    dParam.coefficient_48 = Util.ConvertStringToIntArray(filterCoefficients["coefficient_48"]);
+                    dParam.coefficient_96 = Util.ConvertStringToIntArray(filterCoefficients["coefficient_96"]);
+                    dParam.coefficient_192 = Util.ConvertStringToIntArray(filterCoefficients["coefficient_192"]);
+                    dParam.max_num_channels = Convert.ToInt32(filterCoefficients["max_num_channels"]);
                 }
             }
         }
