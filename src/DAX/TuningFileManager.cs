@@ -533,7 +533,7 @@ namespace DAX
                     // The requested mode is tried first, then the remaining orientations in fixed
                     // order. Example: requesting "stand" tries stand, normal, laptop, tablet,
                     // tent, stopping at the first one with data.
-                    var preferenceList = new[] { "normal", "laptop", "tablet", "stand", "tent" }.ToList();
+                    var preferenceList = ConstStrs.OperatingModes.ToList();
                     preferenceList.Remove(operatingMode);
                     preferenceList.Insert(0, operatingMode);
 
