@@ -260,7 +260,7 @@ namespace DAX
             return SKU == SKU_20.Gaming.ToStrEx() || SKU == SKU_20.FentetiaAtmosSpeakerSystemForGaming.ToStrEx();
         }
 
-        // WARNING: for internal use only to select fot profil(sub profile combination)
+        // WARNING: for internal use only, to select the profile (main and sub-profile combination)
         internal string SelectedProfile
         {
             get
