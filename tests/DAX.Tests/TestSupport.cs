@@ -21,11 +21,11 @@ namespace DAX.Tests
         public TempDataFolder()
         {
             Folder = Directory.CreateTempSubdirectory("dax-").FullName;
-            var source = System.IO.Path.Combine(AppContext.BaseDirectory, "Tuning");
+            var source = Path.Combine(AppContext.BaseDirectory, "Tuning");
             foreach (var file in Directory.GetFiles(source, "*.xml", SearchOption.AllDirectories))
             {
-                var target = TuningFile(System.IO.Path.GetRelativePath(source, file));
-                Directory.CreateDirectory(System.IO.Path.GetDirectoryName(target));
+                var target = TuningFile(Path.GetRelativePath(source, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
                 File.Copy(file, target);
             }
             Util.DataFolder = Folder;
@@ -33,7 +33,7 @@ namespace DAX.Tests
 
         public string Folder { get; }
 
-        public string TuningFile(string name) => System.IO.Path.Combine(Folder, "Tuning", name);
+        public string TuningFile(string name) => Path.Combine(Folder, "Tuning", name);
 
         public void Dispose()
         {
